@@ -158,7 +158,7 @@ namespace ReportGen
             {
                 // -log <file> [append]
                 bool append = false;
-                if (cParms != null)
+                if (cParms.Length > 0)
                 {
                     FileInfo logFile = new FileInfo(cParms.GetValue(0).ToString());
                     // The folder is created so that the StreamWriter can open a file in a new
@@ -222,7 +222,7 @@ namespace ReportGen
         // Process "-ini" command, import ini commands 
         private void DoIniCommand(Array parms)
         {
-            if (parms != null)
+            if (parms.Length > 0)
             {
                 clsIniParser ini;
                 try
