@@ -35,8 +35,6 @@ namespace ReportGen.DataClasses
 		{
 			this.Suite = suite;
 			this.Stamp = stamp;
-			this.TestCase = "";
-			this.Result = TestResult.Unknown;
 			foreach (String line in part.Split('\n'))
 			{
 				if (line.StartsWith("Test:"))
