@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using ReportGen.DataClasses;
 using Xunit;
 
@@ -19,7 +20,7 @@ namespace ReportGenTests
             Assert.Equal(7, lines.Length);
             Assert.Equal("Suite,Display Name,Source,Total,Passed,Failed,Known,Unsupported,Crashed,Completed", lines[0]);
             Assert.Contains(@"bt_padradd,Add Address Req,c:\kit\src\bt_padradd,2,2,0,2,0,0,True", lines);
-            Assert.Contains("bt_call,,,1,0,1,1,0,0,True", lines);
+            Assert.Contains(@"bt_call,Dial Req,c:\kit\src\bt_call,1,0,1,1,0,0,True", lines);
             Assert.Equal("", lines[3]);
             Assert.Equal("Option,Test Cases,Passed,Failed,Not Run,Result", lines[4]);
             Assert.Equal("BL1,2,2,0,0,Certified", lines[5]);
@@ -31,6 +32,18 @@ namespace ReportGenTests
         {
             Exception e = Assert.Throws<Exception>(() => TestData.Run("-report", "CertificationReport", "-results", "x.log", "-out", "x.csv"));
             Assert.Equal("Error: You must specify a PLR file with -plr for CertificationReport.", e.Message);
+        }
+
+        [Fact]
+        public void SummariesKeepTheLogTime()
+        {
+            string dir = TestData.Write();
+            clsPLR plr = new clsPLR(dir + "/plr.xml");
+
+            clsTestResults results = new clsTestResults(new DirectoryInfo(dir + "/results"), ref plr, false);
+
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), results.SummaryTable.Single(s => s.Suite == "bt_padradd").Stamp);
+            Assert.Equal(new DateTime(2026, 12, 2, 9, 0, 0), results.SummaryTable.Single(s => s.Suite == "bt_call").Stamp);
         }
 
         [Fact]

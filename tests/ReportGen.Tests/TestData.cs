@@ -38,7 +38,8 @@ namespace ReportGenTests
  <TestFunction name=""tc_dial_1"" result=""fail""/><TestSuiteStatus passed=""0"" failed=""1"" known=""1"" unsupported=""0""/>
 </TestSuite></TestRunLog></TestRun>");
             File.WriteAllText(dir + "/map.xml",
-                @"<TestKit><TestModule DisplayName=""Add Address Req"" ModuleName=""bt_padradd"" Path=""c:/kit/mod/bt_padradd""/></TestKit>");
+                @"<TestKit><TestModule DisplayName=""Add Address Req"" ModuleName=""bt_padradd"" Path=""c:/kit/mod/bt_padradd""/>" +
+                @"<TestModule DisplayName=""Dial Req"" ModuleName=""bt_call"" Path=""c:\kit\mod\bt_call""/></TestKit>");
             File.WriteAllText(dir + "/device.csv",
                 "CLSID_ADDRBOOK,0x0101,Contacts,AddrBook,Active,AddrBook.h,,Primary,1\n" +
                 "CLSID_CALL,0x0102,Calls,Dial,Active,Call.h,,Primary,1\n" +

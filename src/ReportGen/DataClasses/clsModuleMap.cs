@@ -72,9 +72,10 @@ namespace ReportGen.DataClasses
                 string displayName = n.Attributes.GetNamedItem("DisplayName").Value;
                 string moduleName = n.Attributes.GetNamedItem("ModuleName").Value;
                 string dir = n.Attributes.GetNamedItem("Path").Value;
-                // Path must use forward slashes and contain "/mod/", because the search happens
-                // before the slashes are converted. For example, "c:/kit/mod/bt_x" with ModuleName
-                // "bt_x" becomes "c:\kit\src\bt_x".
+                // Path must contain "/mod/" or "\mod\"; backslashes are turned to forward slashes
+                // before the search. For example, "c:/kit/mod/bt_x" with ModuleName "bt_x" becomes
+                // "c:\kit\src\bt_x".
+                dir = dir.Replace('\\', '/');
                 dir = dir.Substring(0, dir.IndexOf("/mod/"));
                 dir = dir + "/src/" + moduleName;
                 dir = dir.Replace('/', '\\');

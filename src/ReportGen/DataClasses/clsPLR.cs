@@ -123,10 +123,8 @@ namespace ReportGen.DataClasses
             XmlDocument plr = new XmlDocument();
             plr.Load(sourceFile);
 
-            // Get PLR Attributes (Only one node in PLR is element anmd rest are text so we can use firstchild)
-            XmlNode PLRelement = plr.FirstChild.NextSibling;
-            // Relies on exactly one node, such as the XML declaration, coming before the root
-            // element.
+            // Get PLR Attributes from the root element, whatever declaration or comments come first
+            XmlNode PLRelement = plr.DocumentElement;
             _name = GetAttribute(PLRelement, "name");
 
             // If the root element is not PLR, no classes match and Table stays empty.

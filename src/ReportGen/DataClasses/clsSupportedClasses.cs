@@ -245,10 +245,10 @@ namespace ReportGen.DataClasses
 
         private void LoadFromCSV(FileInfo source)
         {
-            TextReader tr = new StreamReader(source.FullName);
+            using TextReader tr = new StreamReader(source.FullName);
             String line;
             // Every line becomes an item, including a header row or a blank line, and either of
-            // those makes the item constructor throw.
+            // those makes the item constructor throw; the using closes the file then too.
             while ((line = tr.ReadLine()) != null)
             {
                 clsSupportedClassItem newItem = new clsSupportedClassItem(line);

@@ -47,6 +47,7 @@ namespace ReportGen.DataClasses
 		{
 			this.Crashed = 0;
 			this.Suite = suite;
+			this.Stamp = stamp;
 			this.Completed = completed;
 			this.Counted = count;
 			this.Known = known;
@@ -86,6 +87,7 @@ namespace ReportGen.DataClasses
 		{
 			this.Crashed = 0;
 			this.Suite = suite;
+			this.Stamp = stamp;
 			this.Completed = completed;
 			this.Counted = count;
 			// Total is taken from the number of TestFunction nodes counted, not from an attribute,

@@ -134,7 +134,8 @@ namespace ReportGen.DataClasses
         /// </summary>
         private void LoadFromLog(FileInfo source)
         {
-            TextReader tr = new StreamReader(source.FullName);
+            // The using closes the file when a line fails to parse, too.
+            using TextReader tr = new StreamReader(source.FullName);
             String line;
 
             // passed, failed and known run across the whole file, but only the unfinished-suite
@@ -259,7 +260,8 @@ namespace ReportGen.DataClasses
             catch 
             {
                 String[] terms = source.Name.Split('_');
-                suite = FixSuite(source.Name.Substring(source.Name.IndexOf(terms[1])));
+                // A name without an underscore is taken whole.
+                suite = FixSuite(terms.Length > 1 ? source.Name.Substring(source.Name.IndexOf(terms[1])) : source.Name);
                 clsTestResultSummaryItem newSumItem = new clsTestResultSummaryItem();
                 newSumItem.Completed = false;
                 newSumItem.Suite = suite;
@@ -324,10 +326,9 @@ namespace ReportGen.DataClasses
         private string FixSuite(string input)
         {
             string suite = input;
-            // The input is matched against lowercased module names but is not itself lowercased,
-            // so mixed-case input may not match. When several modules match, the first one found
-            // wins; with no match the input is returned unchanged.
-            var SuiteNames = PLR.Table.Where(plr => input.Contains(plr.TestModule.ToLower())).Select(plr => new { plr.TestModule }).Distinct();
+            // The input and the module names are matched in lowercase. When several modules match,
+            // the first one found wins; with no match the input is returned unchanged.
+            var SuiteNames = PLR.Table.Where(plr => input.ToLower().Contains(plr.TestModule.ToLower())).Select(plr => new { plr.TestModule }).Distinct();
             if( SuiteNames.Count() != 0 )
             {
                 foreach(var names in SuiteNames)
