@@ -44,11 +44,9 @@ namespace ReportGen
             {
                 // Any failure prints its message followed by the full help, because an empty
                 // parameter list shows every section.
-                string[] diap = new String[0];
-
                 Console.WriteLine(e.Message);
                 Console.WriteLine("");                
-                prog.DoHelpCommand(diap);
+                prog.DoHelpCommand(new String[0]);
             }
             // Log is still null if the failure came before logging was set up.
             if (prog.Log != null)
@@ -330,10 +328,10 @@ namespace ReportGen
             foreach (string key in ip.GetKeys("REPORTGEN"))
             {
                 string value = ip.Get("REPORTGEN", key);
-                List<string> list2 = (from m in regex.Matches(value).Cast<Match>()
-                                      where m.Groups["token"].Success
-                                      select m.Groups["token"].Value).ToList();
-                cp.AddCommand(key, list2.ToArray());
+                List<string> tokens = (from m in regex.Matches(value).Cast<Match>()
+                                       where m.Groups["token"].Success
+                                       select m.Groups["token"].Value).ToList();
+                cp.AddCommand(key, tokens.ToArray());
             }
         }
         #endregion
