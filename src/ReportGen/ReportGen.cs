@@ -126,12 +126,12 @@ namespace ReportGen
             Array cParms;
 
             // Execute ini command first since command line values should override ini values
-            if (0 == this.CP.GetCommamd("ini", out cParms))
+            if (0 == this.CP.GetCommand("ini", out cParms))
                 this.DoIniCommand(cParms);
 
             // Do help first, so nothing else is executed
-            if (0 == this.CP.GetCommamd("help", out cParms) ||
-                0 == this.CP.GetCommamd("h", out cParms))
+            if (0 == this.CP.GetCommand("help", out cParms) ||
+                0 == this.CP.GetCommand("h", out cParms))
             {
                 // Because help is checked after the ini import, a help key in the ini also stops
                 // the run here.
@@ -140,19 +140,19 @@ namespace ReportGen
             }
 
             // Execute remaining commands
-            if (0 == this.CP.GetCommamd("verbose", out cParms) ||
-                0 == this.CP.GetCommamd("v", out cParms))
+            if (0 == this.CP.GetCommand("verbose", out cParms) ||
+                0 == this.CP.GetCommand("v", out cParms))
             {
                 this.VerboseMode = true;
             }
             // Silent is applied after verbose, and the SilentMode setter clears VerboseMode, so -s
             // wins whatever order the switches came in.
-            if (0 == this.CP.GetCommamd("silent", out cParms) ||
-                0 == this.CP.GetCommamd("s", out cParms))
+            if (0 == this.CP.GetCommand("silent", out cParms) ||
+                0 == this.CP.GetCommand("s", out cParms))
             {
                 this.SilentMode = true;
             }
-            if (0 == this.CP.GetCommamd("log", out cParms))
+            if (0 == this.CP.GetCommand("log", out cParms))
             {
                 // -log <file> [append]
                 bool append = false;
@@ -187,7 +187,7 @@ namespace ReportGen
             this._cl = new clsCLExec(Log);
 
             // -report <ReportName>
-            if (0 == this.CP.GetCommamd("report", out cParms))
+            if (0 == this.CP.GetCommand("report", out cParms))
             {
                 ArrayList reports = new System.Collections.ArrayList(cParms);
                 if (reports.Count == 0)

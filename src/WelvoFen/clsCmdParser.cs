@@ -72,7 +72,7 @@ namespace WelvoFen
             return;
         }
         // Gets command and arguments from byref passed hashtable, return 1 if doesnt exist else 0
-        public int GetCommamd(string cmd, out Array parms)
+        public int GetCommand(string cmd, out Array parms)
         {
             // Returns 0 if the switch is present and 1 otherwise. A switch with no parameters
             // yields an empty array, not null.

@@ -35,7 +35,7 @@ namespace ReportGen.CannedReports
             string plrFile = GetRequired("plr", "a PLR file with -plr");
             string results = GetRequired("results", "a test result file or folder with -results");
             string outFile = GetRequired("out", "an output file with -out");
-            bool deep = (0 == _prog.CP.GetCommamd("deep", out cParms));
+            bool deep = (0 == _prog.CP.GetCommand("deep", out cParms));
 
             _prog.Log.WriteLine("Loading PLR " + plrFile, true);
             clsPLR plr = new clsPLR(plrFile);
@@ -124,7 +124,7 @@ namespace ReportGen.CannedReports
         private string GetSwitch(string name)
         {
             Array cParms;
-            if (0 == _prog.CP.GetCommamd(name, out cParms) && cParms.Length > 0)
+            if (0 == _prog.CP.GetCommand(name, out cParms) && cParms.Length > 0)
                 return cParms.GetValue(0).ToString();
             return null;
         }

@@ -88,7 +88,7 @@ namespace ReportGen.CannedReports
         private string GetSwitch(string name)
         {
             Array cParms;
-            if (0 == _prog.CP.GetCommamd(name, out cParms) && cParms.Length > 0)
+            if (0 == _prog.CP.GetCommand(name, out cParms) && cParms.Length > 0)
                 return cParms.GetValue(0).ToString();
             return null;
         }
