@@ -63,10 +63,10 @@ namespace ReportGen.DataClasses
         //        Path="cd:\modeltest2send\testkit\mod\bt_padradd" />
         public void ImportXML(string mapfile)
         {
-            XmlDocument xmledDevice = new XmlDocument();
-            xmledDevice.Load(mapfile);
+            XmlDocument xmlMap = new XmlDocument();
+            xmlMap.Load(mapfile);
 
-            XmlNodeList module = xmledDevice.SelectNodes("/TestKit/TestModule");
+            XmlNodeList module = xmlMap.SelectNodes("/TestKit/TestModule");
             foreach (XmlNode n in module)
             {
                 string displayName = n.Attributes.GetNamedItem("DisplayName").Value;
@@ -84,7 +84,6 @@ namespace ReportGen.DataClasses
                 this.AddMod(displayName, dir);
                 try { this.displayName.Add(moduleName, displayName); }
                 catch { }
-                ;
             }
 
         }

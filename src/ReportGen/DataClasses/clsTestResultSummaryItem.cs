@@ -4,7 +4,7 @@ using System.Xml;
 namespace ReportGen.DataClasses
 {
 	/// <summary>
-	/// Covers each result summary block in a log. Total this block for lop-level summary
+	/// Covers each result summary block in a log. Total this block for top-level summary
 	/// </summary>
 	public class clsTestResultSummaryItem
 	{

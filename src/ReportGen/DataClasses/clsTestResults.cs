@@ -273,22 +273,22 @@ namespace ReportGen.DataClasses
 
             // Each TestRunLog's inner XML is parsed as its own document. It must therefore contain
             // exactly one root element, which the paths below expect to be TestSuite.
-            foreach (System.Xml.XmlNode nodes in xDoc.GetElementsByTagName("TestRunLog"))
+            foreach (System.Xml.XmlNode runLogNode in xDoc.GetElementsByTagName("TestRunLog"))
             {
                 //// time stamp to record time suite completed
                 DateTime stamp = DateTime.Now;
 
-                System.Xml.XmlDocument xDoc1 = new System.Xml.XmlDocument();
-                xDoc1.XmlResolver = null;
-                xDoc1.LoadXml(nodes.InnerXml);
-                foreach (System.Xml.XmlNode node1 in xDoc1.GetElementsByTagName("TestSuite"))
+                System.Xml.XmlDocument xRunLog = new System.Xml.XmlDocument();
+                xRunLog.XmlResolver = null;
+                xRunLog.LoadXml(runLogNode.InnerXml);
+                foreach (System.Xml.XmlNode suiteNode in xRunLog.GetElementsByTagName("TestSuite"))
                 {
-                    suite = FixSuite(node1.Attributes.GetNamedItem("name").Value);
+                    suite = FixSuite(suiteNode.Attributes.GetNamedItem("name").Value);
                     try
                     {
                         // A missing or unparseable time attribute falls back to the current time
                         // rather than failing the suite.
-                        stamp = Convert.ToDateTime(node1.Attributes.GetNamedItem("time").Value);
+                        stamp = Convert.ToDateTime(suiteNode.Attributes.GetNamedItem("time").Value);
                     }
                     catch 
                     {
@@ -297,8 +297,8 @@ namespace ReportGen.DataClasses
                     count = 0;
 
                     // The paths are relative to the document root, so they select the single root
-                    // TestSuite's functions, not node1's.
-                    System.Xml.XmlNodeList funcNodes = xDoc1.SelectNodes("TestSuite/TestFunction");
+                    // TestSuite's functions, not suiteNode's.
+                    System.Xml.XmlNodeList funcNodes = xRunLog.SelectNodes("TestSuite/TestFunction");
                     foreach (System.Xml.XmlNode funcNode in funcNodes)
                     {
                         clsTestResultItem newItem = new clsTestResultItem(ref this.PLR, suite, stamp, funcNode);
@@ -307,7 +307,7 @@ namespace ReportGen.DataClasses
                     }
                     // If TestSuiteStatus is absent this is null, and the summary constructor
                     // throws.
-                    System.Xml.XmlNode suiteStatusNode = xDoc1.SelectSingleNode("TestSuite/TestSuiteStatus");
+                    System.Xml.XmlNode suiteStatusNode = xRunLog.SelectSingleNode("TestSuite/TestSuiteStatus");
                     clsTestResultSummaryItem newSumItem = new clsTestResultSummaryItem(suite, stamp, count, true, suiteStatusNode);
                     this.SummaryTable.Add(newSumItem);
 
